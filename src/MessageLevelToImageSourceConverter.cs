@@ -4,12 +4,8 @@ using PELVOVANCareToolkit;
 
 using PELVOVANCareToolkit.App.AppCore;
 using PELVOVANCareToolkit.Plugins;
-using PELVOVANCareToolkit.Framework;
-using PELVOVANCareToolkit.Api.UI.Web;
-using PELVOVANCareToolkit.Framework.Controls;
 
 
-using PELVOVANCareToolkit.Api;
 using PELVOVANCareToolkit.APIs;
 using PELVOVANCare.Common;
 

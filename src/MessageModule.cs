@@ -3,9 +3,6 @@ using System.ComponentModel.Composition;
 using System.Windows;
 
 using PELVOVANCareToolkit.App.AppCore;
-using PELVOVANCareToolkit.Api;
-using PELVOVANCareToolkit.Api.Support;
-using PELVOVANCareToolkit.Logging;
 using PELVOVANCareToolkit.Plugins;
 using PELVOVANCareToolkit;
 using PELVOVANCareToolkit.PubSub;
@@ -13,11 +10,9 @@ using PELVOVANCareToolkit.PubSub;
 using MessagePL.ViewModel;
 using MessagePL.View;
 
-using PELVOVANCareToolkit.INTERLIB.Framework;
 
 using PELVOVANCareToolkit.APIs;
 using PELVOVANCareToolkit.App;
-using PELVOVANCareToolkit.Contracts;
 
 
 namespace MessagePL

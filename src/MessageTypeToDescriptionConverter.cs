@@ -5,9 +5,6 @@ using PELVOVANCareToolkit;
 
 using PELVOVANCareToolkit.App.AppCore;
 using PELVOVANCareToolkit.Plugins;
-using PELVOVANCareToolkit.Framework;
-using PELVOVANCareToolkit.Framework.Controls;
-using PELVOVANCareToolkit.Api;
 using PELVOVANCareToolkit.APIs;
 using PELVOVANCare.Common;
 

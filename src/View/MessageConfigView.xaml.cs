@@ -3,7 +3,7 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 
-using VAIOCareToolkit.Configuration;
+using PELVOVANCareToolkit.Configuration;
 
 using MessagePL.ViewModel;
 
@@ -12,7 +12,7 @@ namespace MessagePL.View
     ///<summary>
     /// User Control for the Message Notification Configuration.
     ///</summary>
-    [ConfigExport("01.5.1_MenuOption_1", "MessageConfig", "Message", 20, "VAIOCareUpdate.PreInstall", "True")]
+    [ConfigExport("01.5.1_MenuOption_1", "MessageConfig", "Message", 20, Constant.PLUGIN_LOCALIZATION_NAME + "." + Constant.CheckVuMessages, "True")]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public partial class MessageConfigView : UserControl, IConfig
     {

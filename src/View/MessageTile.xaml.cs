@@ -3,8 +3,7 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using System.Windows.Controls;
 
-using VAIOCareToolkit.Plugins;
-using Common = VAIOCareToolkit.Common;
+using PELVOVANCareToolkit.Plugins;
 
 using MessagePL.ViewModel;
 

@@ -6,18 +6,13 @@ using System.Windows.Documents;
 
 using PELVOVANCareToolkit;
 using PELVOVANCareToolkit.App;
-using PELVOVANCareToolkit.Api;
 using PELVOVANCareToolkit.Metrics;
 using PELVOVANCareToolkit.Plugins;
-using PELVOVANCareToolkit.Exceptions;
 using PELVOVANCareToolkit.APIs;
-using PELVOVANCareToolkit.Api.Support;
-using PELVOVANCareToolkit.Framework;
 using PELVOVANCareToolkit.BaseClasses;
 
 using PELVOVANCare.Common;
 using PELVOVANCare.Common.Controls;
-using PELVOVANCareToolkit.Framework.Controls;
 
 using MessagePL.ViewModel;
 

@@ -3,8 +3,6 @@ using System.ComponentModel.Composition;
 using PELVOVANCareToolkit;
 using PELVOVANCareToolkit.APIs;
 using PELVOVANCareToolkit.Localization;
-using PELVOVANCareToolkit.Api.Support;
-using PELVOVANCareToolkit.Common.Logging;
 using PELVOVANCareToolkit.BaseClasses;
 using System.Windows;
 

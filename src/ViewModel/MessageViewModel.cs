@@ -13,8 +13,6 @@ using PELVOVANCareToolkit.Plugins;
 using PELVOVANCareToolkit.App;
 using PELVOVANCareToolkit.Localization;
 using PELVOVANCareToolkit.Metrics;
-using PELVOVANCareToolkit.StateManager;
-using PELVOVANCareToolkit.UserInteraction;
 using System.Windows.Input;
 using PELVOVANCare.Utilities;
 using System.Xml;
@@ -113,7 +111,6 @@ namespace MessagePL.ViewModel
             {
                 _tnt = value;
                 UnreadMessages = GetTotalUnread;
-                OnPropertyChanged("TipsAndTricks");
                 
             }
         }
@@ -226,6 +223,7 @@ namespace MessagePL.ViewModel
             if (enableHotTopics)
             {
                 this._msgBiz.GetMessages(out _tnt, MessageType.HotTopics);
+                OnPropertyChanged("TipsAndTricks");
             }
             _tnt.CollectionChanged += MsgCollectionChanged;
 
