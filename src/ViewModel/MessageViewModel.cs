@@ -111,6 +111,7 @@ namespace MessagePL.ViewModel
             {
                 _tnt = value;
                 UnreadMessages = GetTotalUnread;
+                OnPropertyChanged("TipsAndTricks");
                 
             }
         }
