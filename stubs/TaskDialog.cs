@@ -31,7 +31,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         CenterOwner
     }
 
-    public class TaskDialog
+    public class TaskDialog : IDisposable
     {
         public IntPtr OwnerWindowHandle { get; set; }
         public TaskDialogStartupLocation StartupLocation { get; set; }
@@ -52,6 +52,13 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 : (cancel ? MessageBoxButton.OKCancel : MessageBoxButton.OK);
             string text = string.IsNullOrEmpty(InstructionText) ? Text : InstructionText + Environment.NewLine + Text;
             return (TaskDialogResult)MessageBox.Show(text, Caption, buttons, (MessageBoxImage)Icon);
+        }
+
+        /// <summary>
+        /// The message box holds nothing to release once it is closed.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 }

@@ -170,7 +170,7 @@ namespace MessagePL.ViewModel
         {
             get
             {
-                return Messages.Where(m => m.MessageType == MessageType.HotTopics && !m.Read).Count();
+                return TipsAndTricks.Where(m => m.MessageType == MessageType.HotTopics && !m.Read).Count();
             }
         }
 
@@ -226,6 +226,7 @@ namespace MessagePL.ViewModel
                 this._msgBiz.GetMessages(out _tnt, MessageType.HotTopics);
                 OnPropertyChanged("TipsAndTricks");
             }
+            _tnt.CollectionChanged -= MsgCollectionChanged;
             _tnt.CollectionChanged += MsgCollectionChanged;
 
             ObservableCollection<MessageDetail> msgs = new ObservableCollection<MessageDetail>();
@@ -244,7 +245,7 @@ namespace MessagePL.ViewModel
 
                 if (CriticalMessages > 0)
                 {
-                    AppCore.UIDispatcher.Invoke(new Action(() =>
+                    AppCore.UIDispatcher.BeginInvoke(new Action(() =>
                     {
                         this.MessagesStateToolTip = string.Format(this._localizationService.GetLocalizedResource(Constant.PLUGIN_MESSAGE, "02.00_Tooltip_1a"),
                             CriticalMessages);
@@ -255,7 +256,7 @@ namespace MessagePL.ViewModel
                 {
                     if (UnreadMessages > 0)
                     {
-                        AppCore.UIDispatcher.Invoke(new Action(() =>
+                        AppCore.UIDispatcher.BeginInvoke(new Action(() =>
                         {
                             this.MessagesStateToolTip = string.Format(this._localizationService.GetLocalizedResource(Constant.PLUGIN_MESSAGE, "02.00_Tooltip_1b"),
                                 UnreadMessages);
@@ -263,13 +264,13 @@ namespace MessagePL.ViewModel
                     }
                     else
                     {
-                        AppCore.UIDispatcher.Invoke(new Action(() =>
+                        AppCore.UIDispatcher.BeginInvoke(new Action(() =>
                         {
                             this.MessagesStateToolTip = this._localizationService.GetLocalizedResource(Constant.PLUGIN_MESSAGE, "02.00_Tooltip_1c").ToString();
                         }), System.Windows.Threading.DispatcherPriority.DataBind);
                     }
 
-                    AppCore.UIDispatcher.Invoke(new Action(() =>
+                    AppCore.UIDispatcher.BeginInvoke(new Action(() =>
                     {
                         this.MessagesState = MessageViewModel.StateNormal;
                     }));
@@ -326,10 +327,11 @@ namespace MessagePL.ViewModel
 
                 if (!(string.IsNullOrEmpty(xmlFileName)) && System.IO.File.Exists(xmlFileName))
                 {
-                    System.IO.StreamReader reader = new System.IO.StreamReader(xmlFileName);
                     string xml = string.Empty;
-                    KeyUtilities.Aes.DecryptString(reader.ReadToEnd(), out xml);
-                    reader.Close();
+                    using (System.IO.StreamReader reader = new System.IO.StreamReader(xmlFileName))
+                    {
+                        KeyUtilities.Aes.DecryptString(reader.ReadToEnd(), out xml);
+                    }
 
                     doc.LoadXml(xml);
 
@@ -543,7 +545,9 @@ namespace MessagePL.ViewModel
 
             }), System.Windows.Threading.DispatcherPriority.DataBind);
 
-            return vcDialog.Show(); 
+            TaskDialogResult result = vcDialog.Show();
+            vcDialog.Dispose();
+            return result;
         }
         #endregion
     }
