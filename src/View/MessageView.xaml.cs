@@ -11,14 +11,12 @@ using PELVOVANCareToolkit.App;
 using PELVOVANCareToolkit.APIs;
 using PELVOVANCareToolkit.Metrics;
 using PELVOVANCareToolkit;
-using System.CodeDom.Compiler;
 using MessagePL.ViewModel;
 
 
 
 namespace MessagePL.View 
 {
-    [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
     [PartCreationPolicy(CreationPolicy.NonShared)]
     [Export]
     [PluginExport("MessageContentView", "04.00_NavBar_A", null, PluginType.DetailPage, "Message", 10, "Messages", "", "")]
