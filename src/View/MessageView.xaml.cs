@@ -125,7 +125,7 @@ namespace MessagePL.View
 
         public string GetTitle()
         {
-            return (string)_localizationService.GetLocalizedResource(Constant.PLUGIN_MESSAGE, "04.00_PageTitle_C");
+            return _localizationService.GetLocalizedResource(Constant.PLUGIN_MESSAGE, "04.00_PageTitle_C");
         }
 
         public NavItem GetParent()

@@ -81,8 +81,6 @@ namespace MessagePL.View
 			// This requires the click's original source to be a Hyperlink with a non-null
 			// NavigateUri.
 			System.Uri navUri = ((Hyperlink)e.OriginalSource).NavigateUri;
-			
-			var navigatedUri = navUri.ToString();
 
 			HandleClick(navUri.ToString());
 

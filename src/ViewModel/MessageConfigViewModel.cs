@@ -39,7 +39,7 @@ namespace MessagePL.ViewModel
 		{
 			// A missing resource shows its key in brackets, e.g. "[01.5.7_Message_1]", rather than
 			// blank text.
-			object result = (object)_localizationService.GetLocalizedResource(pluginname, key)
+			object result = _localizationService.GetLocalizedResource(pluginname, key)
 							?? string.Format("[{0}]", key);
 
 			return result.ToString();

@@ -229,7 +229,7 @@ namespace MessagePL.ViewModel
             _tnt.CollectionChanged -= MsgCollectionChanged;
             _tnt.CollectionChanged += MsgCollectionChanged;
 
-            ObservableCollection<MessageDetail> msgs = new ObservableCollection<MessageDetail>();
+            ObservableCollection<MessageDetail> msgs;
             this._msgBiz.GetMessages(out msgs, MessageType.ImportantInformation);
             this.ProgressVisibility = Visibility.Collapsed;
             Messages = msgs;
@@ -303,8 +303,7 @@ namespace MessagePL.ViewModel
                 if (!IsLoggedMsg(msgDetail.MessageType, msgDetail.Message))
                 {
                     string buildVersion = VCCommonFunc.Instance.GetBuildVersion();
-                    ApplicationIDEnum appIDEnum = ApplicationIDEnum.VCC;
-                    MetricsController.LogItem(appIDEnum, buildVersion, "Message","Click", msgDetail.Id.ToString(), new string[] { });
+                    MetricsController.LogItem(ApplicationIDEnum.VCC, buildVersion, "Message","Click", msgDetail.Id.ToString(), new string[] { });
                 }
 
                 this._msgBiz.UpdateMessageState(msgDetail);
@@ -421,9 +420,7 @@ namespace MessagePL.ViewModel
                 {
                     if (replyData != null && replyData.Length > 0 && (((bool)replyData[0].PluginReply) == true))
                     {
-                        object replyMsg = string.Empty;
-
-                        replyMsg = _localizationService.GetLocalizedResource("PELVOVANCareUpdate", "11.02_Message_1")
+                        object replyMsg = _localizationService.GetLocalizedResource("PELVOVANCareUpdate", "11.02_Message_1")
                            ?? string.Format("[{0}]", "11.09_Message_11");
 
                         object title = _localizationService.GetLocalizedResource("PELVOVANCareUpdate", "02.00_Logo_A")
@@ -448,9 +445,7 @@ namespace MessagePL.ViewModel
                         if ((replyData != null && replyData.Length > 0) && 
                             (((PELVOVANUpdate.SelfUpdateStatus)replyData[0].PluginReply == PELVOVANUpdate.SelfUpdateStatus.UpdateExist)))
                         {
-                            object replyMsg = string.Empty;
-
-                            replyMsg = _localizationService.GetLocalizedResource("PELVOVANCareUpdate", "11.09_Message_11")
+                            object replyMsg = _localizationService.GetLocalizedResource("PELVOVANCareUpdate", "11.09_Message_11")
                                ?? string.Format("[{0}]", "11.09_Message_11");
 
                             object title = _localizationService.GetLocalizedResource("PELVOVANCareUpdate", "02.00_Logo_A")
